@@ -7,6 +7,7 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
+using User = Evvovex.Data.User;
 
 namespace Evvovex.APIClient
 {
