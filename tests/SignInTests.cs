@@ -1,5 +1,7 @@
+using System.IO;
 using System.Threading.Tasks;
 using Evvovex.APIClient;
+using Evvovex.Example;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,7 +12,8 @@ namespace Evvovex.Tests
     {
         public SignInTests()
         {
-            _ = new EvvovexAPIAccess(new ConsoleDialogue(), new TempSecureStore());
+            StandIn.Start();
+            _ = new EvvovexAPIAccess(new ConsoleDialogue(), new FileSecureStore(Directory.CreateTempSubdirectory("evvovex").FullName));
         }
 
         [Fact]

@@ -27,50 +27,51 @@ namespace Evvovex.APIClient
 
         /// <summary>
         /// Every endpoint below is this base URL plus an operation name, so changing the API
-        /// version here moves all calls at once.
+        /// version here moves all calls at once. The environment variable EVVOVEX_API_URL, when
+        /// set, takes the place of the built-in address.
         /// </summary>
-        const string CurrentEnvirontment = "https://api-host.example/api/v0.3/";
+        static readonly string CurrentEnvirontment = Environment.GetEnvironmentVariable("EVVOVEX_API_URL") ?? "https://api-host.example/api/v0.3/";
 
         //Sites
-        const string EndpointGetAllSites = CurrentEnvirontment + "GetSites";
-        const string EndpointGetSiteById = CurrentEnvirontment + "GetSiteById";
-        const string EndPointGetSiteCardsBySiteId = CurrentEnvirontment + "GetSiteCardsBySiteId";
-        const string EndPointGetSiteUsersBySiteId = CurrentEnvirontment + "GetSiteUsersBySiteId";
-        const string EndpointCreateSite = CurrentEnvirontment + "CreateSite";
-        const string EndpointUpdateSite = CurrentEnvirontment + "UpdateSite";
-        const string EndpointDeleteSite = CurrentEnvirontment + "DeleteSite";
+        static readonly string EndpointGetAllSites = CurrentEnvirontment + "GetSites";
+        static readonly string EndpointGetSiteById = CurrentEnvirontment + "GetSiteById";
+        static readonly string EndPointGetSiteCardsBySiteId = CurrentEnvirontment + "GetSiteCardsBySiteId";
+        static readonly string EndPointGetSiteUsersBySiteId = CurrentEnvirontment + "GetSiteUsersBySiteId";
+        static readonly string EndpointCreateSite = CurrentEnvirontment + "CreateSite";
+        static readonly string EndpointUpdateSite = CurrentEnvirontment + "UpdateSite";
+        static readonly string EndpointDeleteSite = CurrentEnvirontment + "DeleteSite";
 
         //Users
-        const string EndpointGetUserByDbId = CurrentEnvirontment + "GetUserById";
-        const string EndpointGetUserByUserId = CurrentEnvirontment + "GetUserByUserId";
-        const string EndpointGetUserByEmail = CurrentEnvirontment + "GetUserByEmail";
-        const string EndpointGetUserSitesByDbId = CurrentEnvirontment + "GetUserSitesById";
-        const string EndpointGetUserSitesByUserId = CurrentEnvirontment + "GetUserSitesByUserId";
-        const string EndpointGetUserSitesByEmail = CurrentEnvirontment + "GetUserSitesByEmail";
-        const string EndpointCreateUser = CurrentEnvirontment + "CreateUser";
-        const string EndpointUpdateUser = CurrentEnvirontment + "UpdateUser";
-        const string EndpointDeleteUser = CurrentEnvirontment + "DeleteUser";
+        static readonly string EndpointGetUserByDbId = CurrentEnvirontment + "GetUserById";
+        static readonly string EndpointGetUserByUserId = CurrentEnvirontment + "GetUserByUserId";
+        static readonly string EndpointGetUserByEmail = CurrentEnvirontment + "GetUserByEmail";
+        static readonly string EndpointGetUserSitesByDbId = CurrentEnvirontment + "GetUserSitesById";
+        static readonly string EndpointGetUserSitesByUserId = CurrentEnvirontment + "GetUserSitesByUserId";
+        static readonly string EndpointGetUserSitesByEmail = CurrentEnvirontment + "GetUserSitesByEmail";
+        static readonly string EndpointCreateUser = CurrentEnvirontment + "CreateUser";
+        static readonly string EndpointUpdateUser = CurrentEnvirontment + "UpdateUser";
+        static readonly string EndpointDeleteUser = CurrentEnvirontment + "DeleteUser";
 
         //User-Site Mapping
-        const string EndpointInviteUserToSite = CurrentEnvirontment + "InviteUserToSite";
-        const string EndpointUpdateUserSiteRole = CurrentEnvirontment + "UpdateUserSiteRole";
-        const string EndpointRemoveUserFromSite = CurrentEnvirontment + "RemoveUserFromSite";
+        static readonly string EndpointInviteUserToSite = CurrentEnvirontment + "InviteUserToSite";
+        static readonly string EndpointUpdateUserSiteRole = CurrentEnvirontment + "UpdateUserSiteRole";
+        static readonly string EndpointRemoveUserFromSite = CurrentEnvirontment + "RemoveUserFromSite";
 
         //Cards
-        const string EndpointGetCardById = CurrentEnvirontment + "GetCardById";
-        const string EndpointCreateCard = CurrentEnvirontment + "CreateCard";
-        const string EndpointUpdateCard = CurrentEnvirontment + "UpdateCard";
-        const string EndpointDeleteCard = CurrentEnvirontment + "DeleteCard";
+        static readonly string EndpointGetCardById = CurrentEnvirontment + "GetCardById";
+        static readonly string EndpointCreateCard = CurrentEnvirontment + "CreateCard";
+        static readonly string EndpointUpdateCard = CurrentEnvirontment + "UpdateCard";
+        static readonly string EndpointDeleteCard = CurrentEnvirontment + "DeleteCard";
 
         //List Items
-        const string EndpointCreateListItems = CurrentEnvirontment + "CreateListItems";
-        const string EndpointUpdateListItems = CurrentEnvirontment + "UpdateListItems";
-        const string EndpointDeleteListItem = CurrentEnvirontment + "DeleteListItem";
+        static readonly string EndpointCreateListItems = CurrentEnvirontment + "CreateListItems";
+        static readonly string EndpointUpdateListItems = CurrentEnvirontment + "UpdateListItems";
+        static readonly string EndpointDeleteListItem = CurrentEnvirontment + "DeleteListItem";
 
         //AWS
-        const string EndpointGetFileByUrl = CurrentEnvirontment + "DownloadFileByURL";
-        const string EndpointGetFileByName = CurrentEnvirontment + "DownloadFileByName";
-        const string EndpointUploadFile = CurrentEnvirontment + "UploadFile";
+        static readonly string EndpointGetFileByUrl = CurrentEnvirontment + "DownloadFileByURL";
+        static readonly string EndpointGetFileByName = CurrentEnvirontment + "DownloadFileByName";
+        static readonly string EndpointUploadFile = CurrentEnvirontment + "UploadFile";
 
         private static TokenHelper _tokenAcquisitionHelper;
 

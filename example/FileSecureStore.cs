@@ -2,14 +2,19 @@ using System.IO;
 using Evvovex.APIClient;
 using Newtonsoft.Json;
 
-namespace Evvovex.Tests
+namespace Evvovex.Example
 {
     /// <summary>
-    /// A secure store in a folder of its own, as a library caller hands one in.
+    /// A secure store that keeps each thing as a JSON file in a folder of its own.
     /// </summary>
-    public class TempSecureStore : ISecureStore
+    public class FileSecureStore : ISecureStore
     {
-        private readonly string _directory = Directory.CreateTempSubdirectory("evvovex").FullName;
+        private readonly string _directory;
+
+        public FileSecureStore(string directory)
+        {
+            _directory = Directory.CreateDirectory(directory).FullName;
+        }
 
         public string DirectoryPath() => _directory;
         public void Store(object thing, string fileName) => File.WriteAllText(FullPath(fileName), JsonConvert.SerializeObject(thing));
