@@ -31,7 +31,7 @@ namespace Evvovex.Revit.Commands
             // Sign-out runs only when signed in. The result is Succeeded either way.
             if (App.IsAuthenticated)
             {
-                App.WaitForSignOut();
+                App.WaitForSignOut(null);
             }
             return Result.Succeeded;
         }

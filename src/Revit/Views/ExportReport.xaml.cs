@@ -1,5 +1,4 @@
 using Evvovex.Data;
-using Evvovex.Meta;
 using Evvovex.Revit.Objects;
 using Evvovex.Revit.Views.BaseTypes;
 using System.CodeDom;
