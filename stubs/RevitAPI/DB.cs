@@ -14,6 +14,11 @@ namespace Autodesk.Revit.DB
 
         public View ActiveView { get; set; }
 
+        /// <summary>
+        /// True while a transaction is open; only then may parameters change.
+        /// </summary>
+        public bool IsModifiable { get; internal set; }
+
         public Element GetElement(ElementId id) => _elements.FirstOrDefault(e => e.Id == id);
 
         public Element GetElement(string uniqueId) => _elements.FirstOrDefault(e => e.UniqueId == uniqueId);
@@ -51,6 +56,8 @@ namespace Autodesk.Revit.DB
     {
         private readonly ElementId _typeId;
 
+        internal Dictionary<string, Parameter> Parameters { get; } = new Dictionary<string, Parameter>();
+
         public Element(Document document, Category category = null, ElementType type = null)
         {
             Document = document;
@@ -67,6 +74,69 @@ namespace Autodesk.Revit.DB
         public string Name { get; set; }
 
         public ElementId GetTypeId() => _typeId;
+
+        public Parameter LookupParameter(string name) => Parameters.TryGetValue(name, out Parameter parameter) ? parameter : null;
+    }
+
+    /// <summary>
+    /// A text parameter of an element; making one adds it to its element.
+    /// </summary>
+    public class Parameter
+    {
+        private readonly Element _element;
+        private string _value;
+
+        public Parameter(Element element, string name)
+        {
+            _element = element;
+            element.Parameters[name] = this;
+        }
+
+        public string AsString() => _value;
+
+        public bool Set(string value)
+        {
+            if (!_element.Document.IsModifiable)
+            {
+                throw new InvalidOperationException("Modifying a document outside a transaction is not allowed.");
+            }
+            _value = value;
+            return true;
+        }
+    }
+
+    public enum TransactionStatus
+    {
+        Uninitialized,
+        Started,
+        Committed
+    }
+
+    public class Transaction : IDisposable
+    {
+        private readonly Document _document;
+
+        public Transaction(Document document, string name)
+        {
+            _document = document;
+        }
+
+        public TransactionStatus Start()
+        {
+            _document.IsModifiable = true;
+            return TransactionStatus.Started;
+        }
+
+        public TransactionStatus Commit()
+        {
+            _document.IsModifiable = false;
+            return TransactionStatus.Committed;
+        }
+
+        public void Dispose()
+        {
+            _document.IsModifiable = false;
+        }
     }
 
     public class ElementType : Element

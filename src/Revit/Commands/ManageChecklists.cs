@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -90,8 +91,45 @@ namespace Evvovex.Revit.Commands
             return hasItems;
         }
 
+        /// <summary>
+        /// Writes each checklist onto its elements' CHECKLISTSParamName parameter, in place of the
+        /// entry of the same card name, or added. Elements without that parameter are left out.
+        /// </summary>
         public static void SyncChecklists(Project project, IList<Evvovex.Data.SiteCards> checklists)
         {
+            // Full cards, with their items. Waiting through Task.Run keeps the wait from
+            // deadlocking on the window's thread.
+            var cards = checklists.Select(cl => Task.Run(() => cl.GetCardAsync()).Result).Where(c => c != null).ToList();
+
+            using (var transaction = new Transaction(project.Document, "Sync Evvovex Checklists"))
+            {
+                transaction.Start();
+                foreach (var card in cards)
+                {
+                    foreach (var element in GetChecklistElements(project, card))
+                    {
+                        var parameter = element.LookupParameter(CHECKLISTSParamName);
+                        if (parameter == null)
+                        {
+                            continue;
+                        }
+                        using (var value = new CheckListParamValue(parameter.AsString()))
+                        {
+                            var index = value.CheckLists.FindIndex(cl => cl.cardName == card.cardName);
+                            if (index >= 0)
+                            {
+                                value.CheckLists[index] = card;
+                            }
+                            else
+                            {
+                                value.CheckLists.Add(card);
+                            }
+                            parameter.Set(value.ToString());
+                        }
+                    }
+                }
+                transaction.Commit();
+            }
         }
 
         // Parameter name constant
@@ -119,10 +157,27 @@ namespace Evvovex.Revit.Commands
                 CheckLists = checklists.ToList();
             }
 
+            /// <summary>
+            /// Reads back what ToString writes: "Roof /Open,Slab /Done" gives Roof with status Open
+            /// and Slab with status Done. An empty or missing value gives none.
+            /// </summary>
             private List<Evvovex.Data.Card> parseValueToLists(string valueString)
             {
                 var result = new List<Evvovex.Data.Card>();
+                if (string.IsNullOrEmpty(valueString))
+                {
+                    return result;
+                }
 
+                foreach (var entry in valueString.Split(new[] { checklistSeparator }, StringSplitOptions.None))
+                {
+                    // The status follows the last " /", so a name may hold " /" itself.
+                    var split = entry.LastIndexOf(" /");
+                    if (split >= 0)
+                    {
+                        result.Add(new Evvovex.Data.Card { cardName = entry.Substring(0, split), status = entry.Substring(split + 2) });
+                    }
+                }
                 return result;
             }
 

@@ -118,7 +118,7 @@ namespace Evvovex.Revit.Views
         private void syncButton_Click(object sender, RoutedEventArgs e)
         {
             Close();
-            ManageChecklists.SyncChecklists(_project, _checklists);
+            ManageChecklists.SyncChecklists(SelectedProject, _checklists);
         }
 
         /// <summary>
