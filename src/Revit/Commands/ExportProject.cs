@@ -113,8 +113,13 @@ namespace Evvovex.Revit.Commands
                 });
 
                 // start progress animation
+                _progressWindow = null;
                 progressThread.SetApartmentState(ApartmentState.STA);
                 progressThread.Start();
+
+                // ProgressReporter below uses the window at once, so wait until the progress
+                // thread has made it; until then the field is null.
+                SpinWait.SpinUntil(() => _progressWindow != null);
 
                 //Run main export on main thread
 
