@@ -145,6 +145,13 @@ namespace Evvovex.Tests
 
             Assert.False(await EvvovexAPIAccess.GetFile("other.gltf", siteId, new MemoryStream()));
             Assert.False(await EvvovexAPIAccess.UploadFile("999999", "model.gltf", new MemoryStream(content)));
+
+            // The path and FileInfo uploads let go of the file, so it can be opened alone.
+            string path = Path.Combine(Directory.CreateTempSubdirectory("evvovex").FullName, "model.gltf");
+            File.WriteAllBytes(path, content);
+            Assert.True(await EvvovexAPIAccess.UploadFile(siteId, "path.gltf", path));
+            Assert.True(await EvvovexAPIAccess.UploadFile(siteId, "info.gltf", new FileInfo(path)));
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
     }
 }

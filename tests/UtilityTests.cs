@@ -27,6 +27,10 @@ namespace Evvovex.Tests
             var watch = Stopwatch.StartNew();
             Assert.True(await Verification.WaitFor(() => watch.ElapsedMilliseconds > 50, 1000));
             Assert.False(await Verification.WaitFor(() => false, 100));
+
+            // Checks come before each delay of 10 and 20 ms; the third comes after the timeout.
+            int checks = 0;
+            Assert.True(await Verification.WaitFor(() => ++checks == 3, 30));
         }
     }
 }

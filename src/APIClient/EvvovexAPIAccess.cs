@@ -256,7 +256,7 @@ namespace Evvovex.APIClient
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -300,7 +300,7 @@ namespace Evvovex.APIClient
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -343,7 +343,7 @@ namespace Evvovex.APIClient
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -374,7 +374,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isSiteCreated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -425,7 +425,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isSiteUpdated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -458,7 +458,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isSiteDeleted = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -523,7 +523,7 @@ namespace Evvovex.APIClient
                     }
                     catch (Exception e)
                     {
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -569,7 +569,7 @@ namespace Evvovex.APIClient
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -601,7 +601,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isUserCreated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -711,7 +711,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isUserUpdated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -746,7 +746,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isUserDeleted = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -801,7 +801,7 @@ namespace Evvovex.APIClient
                             catch (Exception e)
                             {
                                 isSiteUserMappingCreated = false;
-                                System.Console.WriteLine("Exception caught.", e.Message);
+                                System.Console.WriteLine("Exception caught: {0}", e.Message);
                             }
                         }
                     }
@@ -869,7 +869,7 @@ namespace Evvovex.APIClient
                             catch (Exception e)
                             {
                                 isUserSiteRoleUpdated = false;
-                                System.Console.WriteLine("Exception caught.", e.Message);
+                                System.Console.WriteLine("Exception caught: {0}", e.Message);
                             }
                         }
                     }
@@ -935,7 +935,7 @@ namespace Evvovex.APIClient
                             catch (Exception e)
                             {
                                 isUserSiteMappingUpdated = false;
-                                System.Console.WriteLine("Exception caught.", e.Message);
+                                System.Console.WriteLine("Exception caught: {0}", e.Message);
                             }
                         }
                     }
@@ -993,7 +993,7 @@ namespace Evvovex.APIClient
                 }
                 catch (Exception e)
                 {
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1033,7 +1033,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isCardCreated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -1096,7 +1096,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isCardUpdated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -1126,7 +1126,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isCardDeleted = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1157,7 +1157,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isListItemCreated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -1209,7 +1209,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isListItemCreated = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1269,7 +1269,7 @@ namespace Evvovex.APIClient
                     catch (Exception e)
                     {
                         isListItemUpdated = false;
-                        System.Console.WriteLine("Exception caught.", e.Message);
+                        System.Console.WriteLine("Exception caught: {0}", e.Message);
                     }
                 }
             }
@@ -1349,7 +1349,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isListItemUpdated = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1374,7 +1374,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isListItemDeleted = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1404,7 +1404,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isFileWritten = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1432,7 +1432,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isFileWritten = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1469,7 +1469,7 @@ namespace Evvovex.APIClient
                 catch (Exception e)
                 {
                     isFileUploaded = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1490,22 +1490,24 @@ namespace Evvovex.APIClient
                 {
                     // Opening the file is inside the try, so a missing or locked file returns
                     // false instead of throwing.
-                    FileStream fileStream = fileInfo.OpenRead();
-                    if (fileStream != null)
+                    using (FileStream fileStream = fileInfo.OpenRead())
                     {
-                        isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
-                        EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
-                    }
-                    else
-                    {
-                        isFileUploaded = false;
-                        System.Console.WriteLine("File stream is empty. Check fileStream parameter.");
+                        if (fileStream != null)
+                        {
+                            isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
+                            EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
+                        }
+                        else
+                        {
+                            isFileUploaded = false;
+                            System.Console.WriteLine("File stream is empty. Check fileStream parameter.");
+                        }
                     }
                 }
                 catch (Exception e)
                 {
                     isFileUploaded = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 
@@ -1526,22 +1528,24 @@ namespace Evvovex.APIClient
                 {
                     // FileMode.Open fails when the path does not exist. That exception is caught
                     // below and the method returns false.
-                    FileStream fileStream = new FileStream(filePath, FileMode.Open);
-                    if (fileStream != null)
+                    using (FileStream fileStream = new FileStream(filePath, FileMode.Open))
                     {
-                        isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
-                        EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
-                    }
-                    else
-                    {
-                        isFileUploaded = false;
-                        System.Console.WriteLine("File stream is empty. Check fileStream parameter.");
+                        if (fileStream != null)
+                        {
+                            isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
+                            EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
+                        }
+                        else
+                        {
+                            isFileUploaded = false;
+                            System.Console.WriteLine("File stream is empty. Check fileStream parameter.");
+                        }
                     }
                 }
                 catch (Exception e)
                 {
                     isFileUploaded = false;
-                    System.Console.WriteLine("Exception caught.", e.Message);
+                    System.Console.WriteLine("Exception caught: {0}", e.Message);
                 }
             }
 

@@ -15,11 +15,11 @@ namespace API.Utility
                 await Task.Delay(waitTime);
 
                 // The delay doubles each round (10, 20, 40 … ms). With the default timeout the
-                // last delay is 5120 ms, about 10230 ms in total, before it returns false.
+                // last delay is 5120 ms, about 10230 ms in total, before the last check.
                 waitTime += waitTime;
                 if (waitTime > timeOut)
                 {
-                    isSuccess = false;
+                    isSuccess = condition();
                     break;
                 }
             }
