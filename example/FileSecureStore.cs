@@ -18,7 +18,7 @@ namespace Evvovex.Example
 
         public string DirectoryPath() => _directory;
         public void Store(object thing, string fileName) => File.WriteAllText(FullPath(fileName), JsonConvert.SerializeObject(thing));
-        public T Retrieve<T>(string fileName) where T : class => JsonConvert.DeserializeObject<T>(Retrieve(fileName));
+        public T Retrieve<T>(string fileName) where T : class => Retrieve(fileName) is string text ? JsonConvert.DeserializeObject<T>(text) : null;
         public string Retrieve(string fileName) => Exists(fileName) ? File.ReadAllText(FullPath(fileName)) : null;
         public bool Exists(string fileName) => File.Exists(FullPath(fileName));
 

@@ -70,7 +70,11 @@ namespace Evvovex.Revit
                 // GetRevitWindow returns null.
                 _uiapp = uiapp;                
             }
-            catch (Exception) { }
+            catch (Exception e)
+            {
+                ShowError(e.Message);
+                return Result.Failed;
+            }
 
             return Result.Succeeded;
         }

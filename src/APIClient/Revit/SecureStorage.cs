@@ -26,7 +26,7 @@ namespace Evvovex.APIClient.Revit
 
     public T Retrieve<T>(string fileName) where T : class
     {
-      return JsonConvert.DeserializeObject<T>(Retrieve(fileName));
+      return Retrieve(fileName) is string text ? JsonConvert.DeserializeObject<T>(text) : null;
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -74,19 +75,26 @@ namespace Evvovex.Revit.Commands
             // An empty name skips the upload and the message.
             if (checklistSetup.ChecklistName != string.Empty)
             {
-                // create new checklist
-                UploadChecklist(checklistSetup.SelectedProject, checklistSetup.ChecklistName, elements);
-
-                // UploadChecklist returns at its first await, so this message appears before the
-                // card is posted.
-                App.ShowMessage(string.Format("Checklist created for {0} item(s)", elements.Count));
+                // create new checklist, waiting through Task.Run so the wait can't deadlock on
+                // Revit's thread; the message follows the service's answer.
+                if (Task.Run(() => UploadChecklist(checklistSetup.SelectedProject, checklistSetup.ChecklistName, elements)).Result)
+                {
+                    App.ShowMessage(string.Format("Checklist created for {0} item(s)", elements.Count));
+                }
+                else
+                {
+                    App.ShowError("The checklist could not be created.");
+                }
             }
 
             // True whenever valid elements were selected, whether or not a name was entered.
             return true;
         }
 
-        public async void UploadChecklist(Project proj, string checklistName, IList<Element> checklistElements)
+        /// <summary>
+        /// False when the signed-in user has no user record at the service or the card is refused.
+        /// </summary>
+        public async Task<bool> UploadChecklist(Project proj, string checklistName, IList<Element> checklistElements)
         {
             // construct checklist request
             var listItems = new List<ListItemCreate>();
@@ -100,6 +108,10 @@ namespace Evvovex.Revit.Commands
             var _card = new CardCreate(proj.Id.ToString(), CardType.QCWalk, checklistName, listItems);
 
             var _user = await EvvovexCloud.GetUser();
+            if (_user == null)
+            {
+                return false;
+            }
 
             // The creator is the signed-in user, as fetched from the service.
             _card.createdBy = _user.id;
@@ -108,7 +120,8 @@ namespace Evvovex.Revit.Commands
             // post card
             using (var api = new EvvovexCloud())
             {
-                var result = api.CreateCard(_card);
+                var result = await api.CreateCard(_card);
+                return result;
             }
         }
     }

@@ -88,6 +88,8 @@ namespace Evvovex.Revit.Commands
         private static void startProgressWindow()
         {
             _progressWindow = new ExportProgress();
+            // Closing the window shuts the dispatcher down, which ends this thread.
+            _progressWindow.Closed += (s, e) => Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
 
             Dispatcher.Run();
         }
@@ -225,6 +227,7 @@ namespace Evvovex.Revit.Commands
             }
             catch (Exception e)
             {
+                _progressWindow?.CloseProgress();
                 errors =  e.Message + " @\n" + e.Source + "\n\n" + e.StackTrace;
                 return false;
             }

@@ -2,6 +2,7 @@ using Evvovex.APIClient.Revit;
 using Evvovex.Data;
 using Evvovex.Revit.Commands;
 using Autodesk.Revit.DB;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -44,7 +45,7 @@ namespace Evvovex.Revit.Views
             {
                 var sites = await api.GetAllSites();
                 // populate project selector
-                if (sites.Count > 0)
+                if (sites?.Count > 0)
                 {
                     projSelector.ItemsSource = sites.Select(s => new Project(doc, s)).ToList();
                     // The handler is attached before SelectedIndex is set below, so choosing the
@@ -66,13 +67,21 @@ namespace Evvovex.Revit.Views
             getProjectsProgress.Visibility = Visibility.Hidden;
         }
 
-        private void ProjSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private async void ProjSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // get selected project (triggered by selector)
             var selectedProject = (sender as ComboBox).SelectedItem as Project;
 
             // populate checklists
-            InitChecklists(selectedProject);
+            try
+            {
+                await InitChecklists(selectedProject);
+            }
+            catch (Exception ex)
+            {
+                getProgress.Visibility = Visibility.Hidden;
+                App.ShowError(ex.Message);
+            }
         }
 
         private async Task InitChecklists(Project project)
@@ -95,7 +104,7 @@ namespace Evvovex.Revit.Views
                 }
             }
 
-            syncButton.IsEnabled = true;
+            syncButton.IsEnabled = _checklists != null;
             checkLists.IsEnabled = true;
             getProgress.Visibility = Visibility.Hidden;
         }

@@ -41,13 +41,12 @@ namespace Evvovex.Revit.Views {
         }
 
         private void usernameBox_TextChanged(object sender, TextChangedEventArgs e) {
-            // Each box checks only its own content, so the button can be enabled while the other
-            // box is empty.
-            singInButton.IsEnabled = !String.IsNullOrWhiteSpace((sender as TextBox).Text);
+            // The button needs both boxes filled.
+            singInButton.IsEnabled = !String.IsNullOrWhiteSpace((sender as TextBox).Text) && !String.IsNullOrWhiteSpace(passwordBox.Password);
         }
 
         private void passwordBox_PasswordChanged(object sender, RoutedEventArgs e) {
-            singInButton.IsEnabled = !String.IsNullOrWhiteSpace((sender as PasswordBox).Password);
+            singInButton.IsEnabled = !String.IsNullOrWhiteSpace(usernameBox.Text) && !String.IsNullOrWhiteSpace((sender as PasswordBox).Password);
         }
 
         private async void singInButton_Click(object sender, RoutedEventArgs e) {
