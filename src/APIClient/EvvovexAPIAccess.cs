@@ -192,22 +192,21 @@ namespace Evvovex.APIClient
         /// <returns>List of sites</returns>
         public static async Task<List<Site>> GetAllSites()
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
 
-                System.Console.WriteLine(tokenToken);
+                System.Console.WriteLine(authToken);
 
                 string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                    EndpointGetAllSites, paramList, tokenToken.FirebaseToken);
+                    EndpointGetAllSites, paramList, authToken.FirebaseToken);
 
                 // A null reply and a reply that deserializes to nothing both end as a null result.
                 // Callers cannot tell these apart from being logged out.
                 if (httpResponse != null)
                 {
-                    List<Site> siteResponse = JsonConvert.DeserializeObject<List<Site>>(httpResponse);
-                    return siteResponse;
+                    return JsonConvert.DeserializeObject<List<Site>>(httpResponse);
                 }
                 else
                 {
@@ -226,8 +225,8 @@ namespace Evvovex.APIClient
         /// <returns>Site with all details</returns>
         public static async Task<Site> GetSite(string siteId)
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -235,14 +234,13 @@ namespace Evvovex.APIClient
                 try
                 {
                     string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                          EndpointGetSiteById, paramList, tokenToken.FirebaseToken);
+                          EndpointGetSiteById, paramList, authToken.FirebaseToken);
 
                     if (httpResponse != null)
                     {
                         try
                         {
-                            Site site = JsonConvert.DeserializeObject<Site>(httpResponse);
-                            return site;
+                            return JsonConvert.DeserializeObject<Site>(httpResponse);
                         }
                         catch (JsonSerializationException e)
                         {
@@ -270,8 +268,8 @@ namespace Evvovex.APIClient
         /// </summary>
         public static async Task<List<SiteCards>> GetSiteCards(string siteId)
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -279,14 +277,13 @@ namespace Evvovex.APIClient
                 try
                 {
                     string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                          EndPointGetSiteCardsBySiteId, paramList, tokenToken.FirebaseToken);
+                          EndPointGetSiteCardsBySiteId, paramList, authToken.FirebaseToken);
 
                     if (httpResponse != null)
                     {
                         try
                         {
-                            List<SiteCards> cards = JsonConvert.DeserializeObject<List<SiteCards>>(httpResponse);
-                            return cards;
+                            return JsonConvert.DeserializeObject<List<SiteCards>>(httpResponse);
                         }
                         catch (JsonSerializationException e)
                         {
@@ -313,8 +310,8 @@ namespace Evvovex.APIClient
         /// </summary>
         public static async Task<List<SiteUsers>> GetSiteUsers(string siteId)
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -322,14 +319,13 @@ namespace Evvovex.APIClient
                 try
                 {
                     string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                          EndPointGetSiteUsersBySiteId, paramList, tokenToken.FirebaseToken);
+                          EndPointGetSiteUsersBySiteId, paramList, authToken.FirebaseToken);
 
                     if (httpResponse != null)
                     {
                         try
                         {
-                            List<SiteUsers> cards = JsonConvert.DeserializeObject<List<SiteUsers>>(httpResponse);
-                            return cards;
+                            return JsonConvert.DeserializeObject<List<SiteUsers>>(httpResponse);
                         }
                         catch (JsonSerializationException e)
                         {
@@ -358,8 +354,8 @@ namespace Evvovex.APIClient
             // result is false.
             if(!string.IsNullOrEmpty(site.siteName) && !string.IsNullOrEmpty(site.siteDescription) && !string.IsNullOrEmpty(site.createdBy))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     paramList.Add("siteName", site.siteName);
@@ -369,7 +365,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isSiteCreated = await protectedApiCallHelper.PostAsync<bool>(
-                            EndpointCreateSite, tokenToken.FirebaseToken, paramList);
+                            EndpointCreateSite, authToken.FirebaseToken, paramList);
                     }
                     catch (Exception e)
                     {
@@ -391,8 +387,8 @@ namespace Evvovex.APIClient
             bool isSiteUpdated = false;
             if (!string.IsNullOrEmpty(siteId))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     paramList.Add("SiteId", siteId);
@@ -420,7 +416,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isSiteUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                            EndpointUpdateSite, paramList, tokenToken.FirebaseToken, bodyParams);
+                            EndpointUpdateSite, paramList, authToken.FirebaseToken, bodyParams);
                     }
                     catch (Exception e)
                     {
@@ -444,8 +440,8 @@ namespace Evvovex.APIClient
         {
             bool isSiteDeleted = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -453,7 +449,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isSiteDeleted = await protectedApiCallHelper.DeleteAsync<bool>(
-                        EndpointDeleteSite, paramList, tokenToken.FirebaseToken);
+                        EndpointDeleteSite, paramList, authToken.FirebaseToken);
                 }
                 catch (Exception e)
                 {
@@ -471,8 +467,8 @@ namespace Evvovex.APIClient
         /// </summary>
         public static async Task<User> GetUser(string type, string searchValue)
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 string endpoint = "";
@@ -502,14 +498,13 @@ namespace Evvovex.APIClient
                     try
                     {
                         string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                            endpoint, paramList, tokenToken.FirebaseToken);
+                            endpoint, paramList, authToken.FirebaseToken);
 
                         if (httpResponse != null)
                         {
                             try
                             {
-                                User user = JsonConvert.DeserializeObject<User>(httpResponse);
-                                return user;
+                                return JsonConvert.DeserializeObject<User>(httpResponse);
                             }
                             catch (JsonSerializationException e)
                             {
@@ -538,24 +533,23 @@ namespace Evvovex.APIClient
         /// </summary>
         public static async Task<List<Site>> GetUserSites()
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
-                string email = tokenToken.User.Email;
+                string email = authToken.User.Email;
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("Email", email);
 
                 try
                 {
                     string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                          EndpointGetUserSitesByEmail, paramList, tokenToken.FirebaseToken);
+                          EndpointGetUserSitesByEmail, paramList, authToken.FirebaseToken);
 
                     if (httpResponse != null)
                     {
                         try
                         {
-                            List<Site> sites = JsonConvert.DeserializeObject<List<Site>>(httpResponse);
-                            return sites;
+                            return JsonConvert.DeserializeObject<List<Site>>(httpResponse);
                         }
                         catch (JsonSerializationException e)
                         {
@@ -582,8 +576,8 @@ namespace Evvovex.APIClient
             bool isUserCreated = false;
             if(!string.IsNullOrEmpty(user.email))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
 
@@ -596,7 +590,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isUserCreated = await protectedApiCallHelper.PostAsync<bool>(
-                            EndpointCreateUser, tokenToken.FirebaseToken, bodyParams);
+                            EndpointCreateUser, authToken.FirebaseToken, bodyParams);
                     }
                     catch (Exception e)
                     {
@@ -620,8 +614,8 @@ namespace Evvovex.APIClient
             // sent in both the query and the body.
             if (!string.IsNullOrEmpty(user.id) || !string.IsNullOrEmpty(user.userId) || !string.IsNullOrEmpty(user.email))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     if (!string.IsNullOrEmpty(user.id))
@@ -706,7 +700,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isUserUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                            EndpointUpdateUser, paramList, tokenToken.FirebaseToken, bodyParams);
+                            EndpointUpdateUser, paramList, authToken.FirebaseToken, bodyParams);
                     }
                     catch (Exception e)
                     {
@@ -732,8 +726,8 @@ namespace Evvovex.APIClient
         {
             bool isUserDeleted = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("UserId", userId);
@@ -741,7 +735,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isUserDeleted = await protectedApiCallHelper.DeleteAsync<bool>(
-                        EndpointDeleteUser, paramList, tokenToken.FirebaseToken);
+                        EndpointDeleteUser, paramList, authToken.FirebaseToken);
                 }
                 catch (Exception e)
                 {
@@ -764,8 +758,8 @@ namespace Evvovex.APIClient
                 {
                     if (!string.IsNullOrEmpty(siteUserMapping.createdBy) && !string.IsNullOrEmpty(siteUserMapping.siteRole))
                     {
-                        FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                        if (tokenToken != null)
+                        FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                        if (authToken != null)
                         {
                             Dictionary<string, string> paramList = new Dictionary<string, string>();
 
@@ -796,7 +790,7 @@ namespace Evvovex.APIClient
                             try
                             {
                                 isSiteUserMappingCreated = await protectedApiCallHelper.PostAsync<bool>(
-                                    EndpointInviteUserToSite, tokenToken.FirebaseToken, bodyParams);
+                                    EndpointInviteUserToSite, authToken.FirebaseToken, bodyParams);
                             }
                             catch (Exception e)
                             {
@@ -832,8 +826,8 @@ namespace Evvovex.APIClient
                 {
                     if(!string.IsNullOrEmpty(siteUserMapping.updatedBy) && !string.IsNullOrEmpty(siteUserMapping.siteRole))
                     {
-                        FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                        if (tokenToken != null)
+                        FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                        if (authToken != null)
                         {
                             // The site and user identifiers go in the query and the new role in
                             // the body. When both userId and userEmail are set, both are sent.
@@ -864,7 +858,7 @@ namespace Evvovex.APIClient
                             try
                             {
                                 isUserSiteRoleUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                                    EndpointUpdateUserSiteRole, paramList, tokenToken.FirebaseToken, bodyParams);
+                                    EndpointUpdateUserSiteRole, paramList, authToken.FirebaseToken, bodyParams);
                             }
                             catch (Exception e)
                             {
@@ -904,8 +898,8 @@ namespace Evvovex.APIClient
                 {
                     if (!string.IsNullOrEmpty(siteUserMapping.updatedBy))
                     {
-                        FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                        if (tokenToken != null)
+                        FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                        if (authToken != null)
                         {
                             Dictionary<string, string> paramList = new Dictionary<string, string>();
                             if (!string.IsNullOrEmpty(siteUserMapping.siteId))
@@ -930,7 +924,7 @@ namespace Evvovex.APIClient
                             try
                             {
                                 isUserSiteMappingUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                                    EndpointRemoveUserFromSite, paramList, tokenToken.FirebaseToken, bodyParams);
+                                    EndpointRemoveUserFromSite, paramList, authToken.FirebaseToken, bodyParams);
                             }
                             catch (Exception e)
                             {
@@ -963,8 +957,8 @@ namespace Evvovex.APIClient
         /// </summary>
         public static async Task<Card> GetCard(string id)
         {
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("Id", id);
@@ -972,14 +966,13 @@ namespace Evvovex.APIClient
                 try
                 {
                     string httpResponse = await protectedApiCallHelper.GetAsync<string>(
-                          EndpointGetCardById, paramList, tokenToken.FirebaseToken);
+                          EndpointGetCardById, paramList, authToken.FirebaseToken);
 
                     if (httpResponse != null)
                     {
                         try
                         {
-                            Card cardResponse = JsonConvert.DeserializeObject<Card>(httpResponse);
-                            return cardResponse;
+                            return JsonConvert.DeserializeObject<Card>(httpResponse);
                         }
                         catch (JsonSerializationException e)
                         {
@@ -1009,8 +1002,8 @@ namespace Evvovex.APIClient
             if (!string.IsNullOrEmpty(card.siteId) && card.cardType != null && 
                 !string.IsNullOrEmpty(card.cardName) && !string.IsNullOrEmpty(card.createdBy))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     paramList.Add("siteId", card.siteId);
@@ -1028,7 +1021,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isCardCreated = await protectedApiCallHelper.PostAsync<bool>(
-                            EndpointCreateCard, tokenToken.FirebaseToken, paramList);
+                            EndpointCreateCard, authToken.FirebaseToken, paramList);
                     }
                     catch (Exception e)
                     {
@@ -1050,8 +1043,8 @@ namespace Evvovex.APIClient
             bool isCardUpdated = false;
             if (!string.IsNullOrEmpty(card.cardId))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     paramList.Add("CardId", card.cardId);
@@ -1085,13 +1078,13 @@ namespace Evvovex.APIClient
                     }
                     if (!string.IsNullOrEmpty(card.status))
                     {
-                        bodyParams.Add("status", card.status.ToString());
+                        bodyParams.Add("status", card.status);
                     }
 
                     try
                     {
                         isCardUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                            EndpointUpdateCard, paramList, tokenToken.FirebaseToken, bodyParams);
+                            EndpointUpdateCard, paramList, authToken.FirebaseToken, bodyParams);
                     }
                     catch (Exception e)
                     {
@@ -1112,8 +1105,8 @@ namespace Evvovex.APIClient
         {
             bool isCardDeleted = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("CardId", cardId);
@@ -1121,7 +1114,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isCardDeleted = await protectedApiCallHelper.DeleteAsync<bool>(
-                        EndpointDeleteCard, paramList, tokenToken.FirebaseToken);
+                        EndpointDeleteCard, paramList, authToken.FirebaseToken);
                 }
                 catch (Exception e)
                 {
@@ -1140,8 +1133,8 @@ namespace Evvovex.APIClient
             // non-empty.
             if (!string.IsNullOrEmpty(listItem.cardId) && !string.IsNullOrEmpty(listItem.itemName) && !string.IsNullOrEmpty(listItem.itemDescription))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
                     paramList.Add("cardId", listItem.cardId);
@@ -1152,7 +1145,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isListItemCreated = await protectedApiCallHelper.PostAsync<bool>(
-                            EndpointCreateListItems, tokenToken.FirebaseToken, paramList);
+                            EndpointCreateListItems, authToken.FirebaseToken, paramList);
                     }
                     catch (Exception e)
                     {
@@ -1177,8 +1170,8 @@ namespace Evvovex.APIClient
         public static async Task<bool> CreateListItems(List<ListItemCreate> listItems)
         {
             bool isListItemCreated = false;
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 List<Dictionary<string,string>> paramList = new List<Dictionary<string, string>>();
                 foreach (ListItemCreate listItem in listItems)
@@ -1204,7 +1197,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isListItemCreated = await protectedApiCallHelper.PostAsync<bool>(
-                        EndpointCreateListItems, tokenToken.FirebaseToken, paramList);
+                        EndpointCreateListItems, authToken.FirebaseToken, paramList);
                 }
                 catch (Exception e)
                 {
@@ -1221,8 +1214,8 @@ namespace Evvovex.APIClient
             bool isListItemUpdated = false;
             if (!string.IsNullOrEmpty(listItem.listItemId))
             {
-                FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-                if (tokenToken != null)
+                FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+                if (authToken != null)
                 {
                     Dictionary<string, string> paramList = new Dictionary<string, string>();
 
@@ -1264,7 +1257,7 @@ namespace Evvovex.APIClient
                     try
                     {
                         isListItemUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                            EndpointUpdateListItems, paramList, tokenToken.FirebaseToken, bodyParams);
+                            EndpointUpdateListItems, paramList, authToken.FirebaseToken, bodyParams);
                     }
                     catch (Exception e)
                     {
@@ -1284,8 +1277,8 @@ namespace Evvovex.APIClient
         public static async Task<bool> UpdateListItems(List<ListItemUpdate> listItems)
         {
             bool isListItemUpdated = false;
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 // Each item carries its own id in its body, so the shared query dictionary stays
                 // empty.
@@ -1344,7 +1337,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isListItemUpdated = await protectedApiCallHelper.PutAsync<bool>(
-                        EndpointUpdateListItems, paramList, tokenToken.FirebaseToken, bodyParamsList);
+                        EndpointUpdateListItems, paramList, authToken.FirebaseToken, bodyParamsList);
                 }
                 catch (Exception e)
                 {
@@ -1360,8 +1353,8 @@ namespace Evvovex.APIClient
         {
             bool isListItemDeleted = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("Id", id);
@@ -1369,7 +1362,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isListItemDeleted = await protectedApiCallHelper.DeleteAsync<bool>(
-                        EndpointDeleteListItem, paramList, tokenToken.FirebaseToken);
+                        EndpointDeleteListItem, paramList, authToken.FirebaseToken);
                 }
                 catch (Exception e)
                 {
@@ -1389,8 +1382,8 @@ namespace Evvovex.APIClient
         {
             bool isFileWritten = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("Filename", filename);
@@ -1399,7 +1392,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isFileWritten = await protectedApiCallHelper.WriteFileToStreamAsync<bool>(
-                        EndpointGetFileByName, paramList, tokenToken.FirebaseToken, dataStream);
+                        EndpointGetFileByName, paramList, authToken.FirebaseToken, dataStream);
                 }
                 catch (Exception e)
                 {
@@ -1418,8 +1411,8 @@ namespace Evvovex.APIClient
         {
             bool isFileWritten = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("FileUrl", fileUrl);
@@ -1427,7 +1420,7 @@ namespace Evvovex.APIClient
                 try
                 {
                     isFileWritten = await protectedApiCallHelper.WriteFileToStreamAsync<bool>(
-                        EndpointGetFileByUrl, paramList, tokenToken.FirebaseToken, dataStream);
+                        EndpointGetFileByUrl, paramList, authToken.FirebaseToken, dataStream);
                 }
                 catch (Exception e)
                 {
@@ -1447,8 +1440,8 @@ namespace Evvovex.APIClient
         {
             bool isFileUploaded = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -1458,7 +1451,7 @@ namespace Evvovex.APIClient
                     if (fileStream != null)
                     {
                         isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
-                        EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
+                        EndpointUploadFile, paramList, authToken.FirebaseToken, fileName, fileStream);
                     }
                     else
                     {
@@ -1480,8 +1473,8 @@ namespace Evvovex.APIClient
         {
             bool isFileUploaded = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -1495,7 +1488,7 @@ namespace Evvovex.APIClient
                         if (fileStream != null)
                         {
                             isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
-                            EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
+                            EndpointUploadFile, paramList, authToken.FirebaseToken, fileName, fileStream);
                         }
                         else
                         {
@@ -1518,8 +1511,8 @@ namespace Evvovex.APIClient
         {
             bool isFileUploaded = false;
 
-            FirebaseAuth tokenToken = await TokenHelper.GetAuthToken();
-            if (tokenToken != null)
+            FirebaseAuth authToken = await TokenHelper.GetAuthToken();
+            if (authToken != null)
             {
                 Dictionary<string, string> paramList = new Dictionary<string, string>();
                 paramList.Add("SiteId", siteId);
@@ -1533,7 +1526,7 @@ namespace Evvovex.APIClient
                         if (fileStream != null)
                         {
                             isFileUploaded = await protectedApiCallHelper.UploadFileAsync<bool>(
-                            EndpointUploadFile, paramList, tokenToken.FirebaseToken, fileName, fileStream);
+                            EndpointUploadFile, paramList, authToken.FirebaseToken, fileName, fileStream);
                         }
                         else
                         {

@@ -26,11 +26,11 @@ namespace Evvovex.Data
         /// </summary>
         public static CardType ByID(int id)
         {
-            foreach (CardType CardType in AllTypes)
+            foreach (CardType cardType in AllTypes)
             {
-                if (CardType.Id == id)
+                if (cardType.Id == id)
                 {
-                    return CardType;
+                    return cardType;
                 }
             }
             System.Console.WriteLine(string.Format("No CardType found with ID {0}", id));
@@ -47,11 +47,11 @@ namespace Evvovex.Data
 
         public static CardType ByCode(string code)
         {
-            foreach (CardType CardType in AllTypes)
+            foreach (CardType cardType in AllTypes)
             {
-                if (CardType.Code == code)
+                if (cardType.Code == code)
                 {
-                    return CardType;
+                    return cardType;
                 }
             }
             // The message says ID although the lookup is by code.
@@ -65,11 +65,11 @@ namespace Evvovex.Data
         /// </summary>
         public static CardType ByDisplay(string displayName)
         {
-            foreach (CardType CardType in AllTypes)
+            foreach (CardType cardType in AllTypes)
             {
-                if (CardType.DisplayName == displayName)
+                if (cardType.DisplayName == displayName)
                 {
-                    return CardType;
+                    return cardType;
                 }
             }
             System.Console.WriteLine("No CardType found with ID " + displayName);
