@@ -23,8 +23,8 @@ namespace Evvovex.Revit
         /// Written by the startup task on a pool thread and by the sign-in and sign-out methods.
         /// Readers see whichever result finished last.
         /// </summary>
-        private static bool _ia_ = false;
-        internal static bool IsAuthenticated { get => _ia_; }
+        private static bool _isAuthenticated = false;
+        internal static bool IsAuthenticated { get => _isAuthenticated; }
         public static string AssemblyLocation { get => Assembly.GetExecutingAssembly().Location; }
         public static System.Version AssemblyVersion { get => Assembly.GetExecutingAssembly().GetName().Version; }
         public static string UserHome { get => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile); }
@@ -44,7 +44,7 @@ namespace Evvovex.Revit
                 {
                     using (EvvovexCloud api = new EvvovexCloud(null))
                     {
-                        _ia_ = await api.IsLoggedIn();
+                        _isAuthenticated = await api.IsLoggedIn();
                         AuthenticatedChanged?.Invoke(null, null);
                     }
                 });
@@ -95,12 +95,12 @@ namespace Evvovex.Revit
             {
                 using (EvvovexCloud api = new EvvovexCloud(handler))
                 {
-                    _ia_ = await api.LogIn();
+                    _isAuthenticated = await api.LogIn();
                 }
                 AuthenticatedChanged?.Invoke(null, null);
             }
             catch { }
-            return _ia_;
+            return _isAuthenticated;
         }
 
         internal static async Task<bool> WaitForSignIn(IDialogue handler, string email, string password)
@@ -109,8 +109,8 @@ namespace Evvovex.Revit
             {
                 using (EvvovexCloud api = new EvvovexCloud(handler))
                 {
-                    _ia_ = await api.LogIn(email, password);
-                    if(!_ia_)
+                    _isAuthenticated = await api.LogIn(email, password);
+                    if(!_isAuthenticated)
                     {
                         // handler must be non-null here. Otherwise the call throws, the catch
                         // swallows it, and the event is skipped.
@@ -120,7 +120,7 @@ namespace Evvovex.Revit
                 AuthenticatedChanged?.Invoke(null, null);
             }
             catch { }
-            return _ia_;
+            return _isAuthenticated;
         }
 
         internal static async Task<bool> WaitForSignOut(IDialogue handler)
@@ -130,12 +130,12 @@ namespace Evvovex.Revit
                 using (EvvovexCloud api = new EvvovexCloud(handler))
                 {
                     // LogOut reports success, so the signed-in flag is its negation.
-                    _ia_ = ! await api.LogOut();
+                    _isAuthenticated = ! await api.LogOut();
                 }
                 AuthenticatedChanged?.Invoke(null, null);
             }
             catch { }
-            return _ia_;
+            return _isAuthenticated;
         }
 
         internal static event EventHandler AuthenticatedChanged;
@@ -192,7 +192,7 @@ namespace Evvovex.Revit
             if (value < 0) { return "-" + SizeSuffix(-value); }
 
             int mag = 0;
-            decimal adjustedSize = (decimal)value;
+            decimal adjustedSize = value;
             // Rounds before comparing, so at 0.5 or more of the next unit it moves up. 600 gives
             // "0.6 KB". 512 (exactly 0.5) rounds to even and stays "512.0 bytes".
             while (Math.Round(adjustedSize / 1024m) >= 1)

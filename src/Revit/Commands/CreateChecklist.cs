@@ -120,8 +120,7 @@ namespace Evvovex.Revit.Commands
             // post card
             using (var api = new EvvovexCloud())
             {
-                var result = await api.CreateCard(_card);
-                return result;
+                return await api.CreateCard(_card);
             }
         }
     }

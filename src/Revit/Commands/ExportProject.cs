@@ -133,8 +133,8 @@ namespace Evvovex.Revit.Commands
                 // id; every other node gets no extras.
                 configs.ExtrasBuilder = (object node) =>
                 {
-                    var elem_node = node as Document;
-                    if (elem_node != null)
+                    var docNode = node as Document;
+                    if (docNode != null)
                     {
                         return new GLTF.EvvovexExtras(project);
                     }
@@ -182,42 +182,38 @@ namespace Evvovex.Revit.Commands
                 foreach (var packageItem in packageItems)
                 {                  
                     // The fraction is taken before the increment, so 4 items report 0, 0.25, 0.5
-                    // and 0.75. The float casts avoid integer division, which would give 0.
-                    _progressWindow.UpdateProgress((float)currentItemCount / (float)packageItems.Count,
+                    // and 0.75. The float cast avoids integer division, which would give 0.
+                    _progressWindow.UpdateProgress((float)currentItemCount / packageItems.Count,
                         "Writing Export Data");
                     currentItemCount++;
 
-                    {
-                        {
-                            // Uris are relative to the output folder. Items of any other type are
-                            // skipped without a write.
-                            var modelItem = packageItem as GLTFPackageModelItem;
-                            var jsonItem = packageItem as GLTFPackageJsonItem;
-                            var binaryItem = packageItem as GLTFPackageBinaryItem;
+                    // Uris are relative to the output folder. Items of any other type are
+                    // skipped without a write.
+                    var modelItem = packageItem as GLTFPackageModelItem;
+                    var jsonItem = packageItem as GLTFPackageJsonItem;
+                    var binaryItem = packageItem as GLTFPackageBinaryItem;
 
-                            if (null != modelItem)
-                            {
-                                // File.WriteAllText writes UTF-8 without a BOM and replaces any
-                                // existing file.
-                                File.WriteAllText(Path.Combine(outputDir, modelItem.Uri), modelItem.Data);
-                                continue;
-                            }
-                            if (null != jsonItem)
-                            {
-                                File.WriteAllText(Path.Combine(outputDir, jsonItem.Uri), jsonItem.Data);
-                                continue;
-                            }
-                            if (null != binaryItem)
-                            {
-                                // File.Create overwrites a file of the same name.
-                                using (var fs = File.Create(Path.Combine(outputDir, binaryItem.Uri)))
-                                using (var bw = new BinaryWriter(fs))
-                                {
-                                    bw.Write(binaryItem.Data);
-                                }
-                                continue;
-                            }
+                    if (null != modelItem)
+                    {
+                        // File.WriteAllText writes UTF-8 without a BOM and replaces any
+                        // existing file.
+                        File.WriteAllText(Path.Combine(outputDir, modelItem.Uri), modelItem.Data);
+                        continue;
+                    }
+                    if (null != jsonItem)
+                    {
+                        File.WriteAllText(Path.Combine(outputDir, jsonItem.Uri), jsonItem.Data);
+                        continue;
+                    }
+                    if (null != binaryItem)
+                    {
+                        // File.Create overwrites a file of the same name.
+                        using (var fs = File.Create(Path.Combine(outputDir, binaryItem.Uri)))
+                        using (var bw = new BinaryWriter(fs))
+                        {
+                            bw.Write(binaryItem.Data);
                         }
+                        continue;
                     }
                 }
 

@@ -60,9 +60,7 @@ namespace Evvovex.Revit.Commands
         {
             using (var api = new EvvovexCloud())
             {
-                var result = await api.UploadFile(projectId, filePath);
-
-                return result;
+                return await api.UploadFile(projectId, filePath);
             }
         }
     }

@@ -135,7 +135,7 @@ namespace Evvovex.Revit.Views
         /// </summary>
         private void checkLists_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((SiteCards)checkLists.SelectedItem is SiteCards)
+            if (checkLists.SelectedItem is SiteCards)
                 selectButton.IsEnabled = true;
         }
     }

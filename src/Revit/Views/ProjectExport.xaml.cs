@@ -126,9 +126,8 @@ namespace Evvovex.Revit.Views {
                 return;
             }
 
-            // Both names refer to the selected project's own settings object, which is modified in
-            // place.
-            var (proj, settings) = (SelectedProject, SelectedProject.ExportSettings);
+            // The selected project's own settings object, which is modified in place.
+            var settings = SelectedProject.ExportSettings;
             // A null (indeterminate) checkbox keeps the stored value.
             settings.GLTFExportConfigs.ExportHierarchy = exportHierarchy.IsChecked ?? settings.GLTFExportConfigs.ExportHierarchy;
             settings.GLTFExportConfigs.ExportLinkedModels = exportLinks.IsChecked ?? settings.GLTFExportConfigs.ExportLinkedModels;
